@@ -143,7 +143,7 @@ public class HoodieController : MonoBehaviour
 		// Example with coinAmount 10: a factor of 0.3 gives 30 coins, and factors just under 1.0
 		// give 90. Only exactly 1.0 gives 100.
 		MainSceneManager.cointEarn = (int)(Random.Range (0.3f, 1.0f) * MainSceneManager.coinAmount) * 10;
-		MainSceneManager.cointCount = 88888;
+		MainSceneManager.cointCount += MainSceneManager.cointEarn;
 
 		sceneManager.coinEarn.SetTrigger ("AddCoin");
 		sceneManager.coinParticle.Play ();
