@@ -1,4 +1,4 @@
-// Stand-in for the AdMob ad SDK: no network, a banner only keeps whether it is loaded and shown.
+// Stand-in for the AdMob ad SDK: no network, a banner only keeps whether it shows.
 namespace GoogleMobileAds.Api {
 	public enum AdSize {
 		SmartBanner
@@ -17,13 +17,12 @@ namespace GoogleMobileAds.Api {
 	}
 
 	public class BannerView {
-		public bool loaded, shown;
+		public bool shown;
 
 		public BannerView (string adUnitId, AdSize size, AdPosition position) {
 		}
 
 		public void LoadAd (AdRequest request) {
-			loaded = true;
 		}
 
 		public void Show () {

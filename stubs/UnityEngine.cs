@@ -326,16 +326,8 @@ namespace UnityEngine {
 			properties [property] = color;
 		}
 
-		public Color GetColor (string property) {
-			return (Color)properties [property];
-		}
-
 		public void SetTexture (string property, Texture2D texture) {
 			properties [property] = texture;
-		}
-
-		public Texture2D GetTexture (string property) {
-			return (Texture2D)properties [property];
 		}
 	}
 
