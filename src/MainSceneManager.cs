@@ -299,18 +299,18 @@ public class MainSceneManager : MonoBehaviour {
 		decorObjects = new GameObject[decorObjCount];
 		
 		int pos = -1; 
-		bool isNew = true;
+		bool isUsed = true;
 		for (int i = 0; i < decorObjCount; i ++) {
 			float scale = Random.Range (minScale, maxScale);
-			isNew = true;
+			isUsed = true;
 			// Rerolls until pos is not used by an earlier decor object, so no two share a
 			// position.
-			while (isNew) {
+			while (isUsed) {
 				pos = Random.Range (0, decorPos.Length);
-				isNew = false;
+				isUsed = false;
 				for (int j = 0; j < i; j ++) {
 					if (pos == usingPos[j]){
-						isNew = true;
+						isUsed = true;
 					}
 				}
 			}
