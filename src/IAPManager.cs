@@ -8,14 +8,14 @@ public class IAPManager : MonoBehaviour {
 		// The store is initialized only in the mainMenu scene. Other scenes rely on that having
 		// happened first.
 		if (Application.loadedLevelName == "mainMenu") {
-			StoreEvents.OnSoomlaStoreInitialized += onSoomlaStoreIntitialized;
+			StoreEvents.OnSoomlaStoreInitialized += onSoomlaStoreInitialized;
 			SoomlaStore.Initialize(new IAPItems());
 		}
 
 		CheckIAPStatus ();
 	}
 
-	public void onSoomlaStoreIntitialized()
+	public void onSoomlaStoreInitialized()
 	{
 	}
 	
