@@ -80,7 +80,7 @@ public class HoodieController : MonoBehaviour
 
 			//Add balance
 			//---------------------------------
-			MainSceneManager.coinBalance += MainSceneManager.cointCount;
+			MainSceneManager.coinBalance += MainSceneManager.coinCount;
 			PlayerPrefs.SetInt ("CoinBalance", MainSceneManager.coinBalance);
 
 			//Destroy player
@@ -142,8 +142,8 @@ public class HoodieController : MonoBehaviour
 
 		// Example with coinAmount 10: a factor of 0.3 gives 30 coins, and factors just under 1.0
 		// give 90. Only exactly 1.0 gives 100.
-		MainSceneManager.cointEarn = (int)(Random.Range (0.3f, 1.0f) * MainSceneManager.coinAmount) * 10;
-		MainSceneManager.cointCount += MainSceneManager.cointEarn;
+		MainSceneManager.coinsEarned = (int)(Random.Range (0.3f, 1.0f) * MainSceneManager.coinAmount) * 10;
+		MainSceneManager.coinCount += MainSceneManager.coinsEarned;
 
 		sceneManager.coinEarn.SetTrigger ("AddCoin");
 		sceneManager.coinParticle.Play ();
@@ -172,7 +172,7 @@ public class HoodieController : MonoBehaviour
 		if (currentHP <= 0) {
 			//Add balance
 			//---------------------------------
-			MainSceneManager.coinBalance += MainSceneManager.cointCount;
+			MainSceneManager.coinBalance += MainSceneManager.coinCount;
 			PlayerPrefs.SetInt ("CoinBalance", MainSceneManager.coinBalance);
 			
 			//Destroy player

@@ -118,8 +118,8 @@ public class MainSceneManager : MonoBehaviour {
 	public static GameObject player;
 	public static GameObject enemy;
 	
-	public static int cointCount;
-	public static int cointEarn;
+	public static int coinCount;
+	public static int coinsEarned;
 	public static int coinBalance;
 	
 	private HoodieController hoodieController;
@@ -237,7 +237,7 @@ public class MainSceneManager : MonoBehaviour {
 		playerMat.SetTexture ("_MainTex", playerTexture [selectedColor]);
 		playerMat.SetColor ("_RimColor", mainColors [selectedColor]);
 
-		cointCount = 0;
+		coinCount = 0;
 		hoodieController = player.GetComponent <HoodieController>();
 		
 		//Enemy

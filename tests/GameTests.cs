@@ -183,9 +183,9 @@ public class GameTests {
 		Assert.Equal ("Sparkle", m.sparkleAnims [0].trigger);
 		Assert.Contains (m.audios [0].clip, m.playerPunches);
 		Assert.Equal ("Hurt", m.enemies [0].GetComponent<Animator> ().trigger);
-		Assert.InRange (MainSceneManager.cointEarn, 30, 90);
-		Assert.True (MainSceneManager.cointCount > MainSceneManager.cointEarn);
-		Assert.Equal (0, MainSceneManager.cointCount % 10);
+		Assert.InRange (MainSceneManager.coinsEarned, 30, 90);
+		Assert.True (MainSceneManager.coinCount > MainSceneManager.coinsEarned);
+		Assert.Equal (0, MainSceneManager.coinCount % 10);
 		Assert.Equal (1, MainSceneManager.selectedEnemy);
 		Assert.Same (m.enemies [1], MainSceneManager.enemy);
 		Assert.Equal ("Disappear", m.enemyParent [0].trigger);
@@ -205,8 +205,8 @@ public class GameTests {
 		Program.Wait (16);
 
 		Assert.Equal ("gameOver", Application.loadedLevelName);
-		Assert.True (MainSceneManager.cointCount > 0);
-		Assert.Equal (MainSceneManager.cointCount, PlayerPrefs.GetInt ("CoinBalance"));
+		Assert.True (MainSceneManager.coinCount > 0);
+		Assert.Equal (MainSceneManager.coinCount, PlayerPrefs.GetInt ("CoinBalance"));
 		Assert.Equal (score, PlayerPrefs.GetInt ("Score"));
 		Assert.Equal (score, PlayerPrefs.GetInt ("HiScore"));
 		Assert.Equal (1, PlayerPrefs.GetInt ("isHiscore"));
